@@ -1,0 +1,27 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+
+public class CoinsCounter : Reactor
+{
+	[SerializeField]
+	private GameObject _icon;
+
+	[SerializeField]
+	private SpriteText _text;
+	
+	
+	public override void React()
+	{
+		if(Game.Instance.EntryResults["win_id"].Value<int>() == 1)
+		{
+			base.React();
+			
+			iTween.RotateBy(_icon, new Vector3(0, 1f, 0), 1f);
+		}
+		
+		if(((JContainer)Game.Instance.UserData).Children()["demo_user"].Value<bool>())
+			return;
+
+		_text.Text = ((JContainer)Game.Instance.UserData).Children()["user_tokens"].Value<string>();
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members to ItemContainer.
+/// </summary>
+public class Slot : ItemContainer
+{
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class TopBar : MonoBehaviour 
+{
+    /// <summary>
+    /// Assigned in the inspector.
+    /// </summary>
+    [SerializeField]
+    private GameObject[] _elements;
+}
