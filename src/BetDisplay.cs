@@ -24,9 +24,9 @@ public class BetDisplay : MonoBehaviour
 			_display.Text = ((amt - 1) * Game.Instance.BetMultiplier).ToString();
 
 		_particle.Play();
-		// Dial poses exist only for products 1 to 3; any other product leaves the dials as they
+		// Dial poses exist only for bet levels 1 to 3; any other level leaves the dials as they
 		// were.
-		switch (amt * Game.Instance.BetMultiplier)
+		switch (amt)
 		{
 		case 1:
 			_dials[0].localRotation = Quaternion.Euler(0,0,0);

@@ -75,7 +75,8 @@ public class SettingsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggle names follow the same "Category:" form. A toggle at 0 sets its category to 0.
+    /// Toggle names follow the same "Category:" form. A toggle at 0 sets its category to 0; otherwise the saved volume
+    /// is restored.
     /// </summary>
     public void ToggleVolume()
     {
@@ -85,7 +86,7 @@ public class SettingsManager : MonoBehaviour
             AudioController.SetCategoryVolume(category,
                                               toggle.Value == 0
                                                   ? 0
-                                                  : PlayerPrefs.GetInt(string.Format("{0}Enabled", category)));
+                                                  : PlayerPrefs.GetFloat(string.Format("{0}Volume", category)));
         }
     }
 

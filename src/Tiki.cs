@@ -179,9 +179,9 @@ public class Tiki : Reactor {
 	}
 
 	private int VarietyCount(string set) {
-		// The upper bound is exclusive, so with three matching clips the result is 1 or 2. Any
+		// Clips are numbered from 1, so with three matching clips the result is 1, 2 or 3. Any
 		// name that contains the set string counts towards the total.
-		return Random.Range(1, _animations.Count(a => a.Contains(set)));
+		return Random.Range(1, _animations.Count(a => a.Contains(set)) + 1);
 	}
 
 	private string GetMood() {
