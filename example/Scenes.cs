@@ -21,16 +21,23 @@ public static class Scenes
     public static void Slots()
     {
         Pools();
+        // The games come first, so they have joined Game's list before Game starts.
+        var slots = SlotMachine();
+        for (var n = 1; n <= 4; n++)
+            Minigame("Minigame0" + n);
         var game = Obj("Game", null, typeof(Game), typeof(OddsEngine), typeof(PurchaseManager), typeof(NORDARAFlurryManager), typeof(AskForRating));
+        foreach (var button in slots.GetComponentsInChildren<BetButton>())
+        {
+            button.GetComponent<UIButton3D>().scriptWithMethodToInvoke = game.GetComponent<Game>();
+            button.GetComponent<UIButton3D>().methodToInvoke = button.name + "Bet";
+        }
+        game.GetComponent<Game>().BetDisplay = slots.GetComponentsInChildren<BetDisplay>();
         Obj("ShellMessageReceiver", null, typeof(ShellMessageReceiver));
         MainCamera();
         UICamera(game);
         var tiki = Obj("Tiki", null, typeof(Tiki), typeof(Animation));
         foreach (var clip in new[] { "IdleGood1", "IdleGood2", "IdleEvil1", "ReelSpinGood1", "TransformToEvil1" })
             Clip(tiki, clip, 1f);
-        SlotMachine(game.GetComponent<Game>());
-        for (var n = 1; n <= 4; n++)
-            Minigame("Minigame0" + n);
     }
 
     private static void MainCamera()
@@ -137,7 +144,7 @@ public static class Scenes
         ask.LowRatingsCancelButton = Button3D("Cancel", ask.LowRatingPage);
     }
 
-    private static void SlotMachine(Game game)
+    private static GameObject SlotMachine()
     {
         var slots = Obj("Slots", null, typeof(SlotsGame));
         var reels = new List<Reel>();
@@ -154,16 +161,12 @@ public static class Scenes
         var bet = Obj("Bet", slots);
         foreach (var name in new[] { "Increase", "Decrease" })
         {
-            var button = Obj(name, bet, typeof(UIButton3D), typeof(BetButton));
-            Set(button.GetComponent<BetButton>(), "sheet", sheet.GetComponent<UIButton>());
-            button.GetComponent<UIButton3D>().scriptWithMethodToInvoke = game;
-            button.GetComponent<UIButton3D>().methodToInvoke = name + "Bet";
+            Set(Obj(name, bet, typeof(UIButton3D), typeof(BetButton)).GetComponent<BetButton>(), "sheet", sheet.GetComponent<UIButton>());
         }
         var display = Obj("Display", bet, typeof(BetDisplay));
         Text("Text", display);
         Set(display.GetComponent<BetDisplay>(), "_dials", Enumerable.Range(1, 4).Select(i => Obj("Dial" + i, display).transform).ToList());
         Particles("Particles", display);
-        game.BetDisplay = new[] { display.GetComponent<BetDisplay>() };
 
         var counter = Obj("PointsCounter", slots, typeof(PointCounter), typeof(SpriteText), typeof(Renderer));
         var points = counter.GetComponent<PointCounter>();
@@ -193,6 +196,7 @@ public static class Scenes
         Obj("TikiPoint", slots, typeof(AttachPoint));
         Set(slots.GetComponent<SlotsGame>(), "_reels", reels.ToArray());
         Set(slots.GetComponent<SlotsGame>(), "_lightning", new[] { Particles("Lightning", slots) });
+        return slots;
     }
 
     private static void Minigame(string name)

@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public static class Play
 {
-    private static StringWriter _output;
+    private static StringWriter _output, _errors;
 
     public static string Output
     {
@@ -24,6 +24,7 @@ public static class Play
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Console.SetOut(_output = new StringWriter());
+        Console.SetError(_errors = new StringWriter());
         Engine.Reset();
         if (prefs != null) prefs();
         UnityEngine.Random.seed = seed;
@@ -38,10 +39,12 @@ public static class Play
         Do("tap UICamera/Title/Play", "wait 4");
     }
 
+    // Nothing may reach standard error: the engine prints there what a script throws.
     public static void Do(params string[] commands)
     {
         foreach (var command in commands)
             Host.Command(command);
+        Assert.Equal("", _errors.ToString());
     }
 
     public static GameObject Find(string path)
