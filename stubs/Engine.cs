@@ -332,7 +332,7 @@ namespace UnityEngine
             {
                 if (c.go.destroyed) continue;
                 if (!c.go.activeInHierarchy) waiting.Add(c);
-                else if (!c.started)
+                else
                 {
                     c.started = true;
                     Invoke(c, "Start");
