@@ -201,10 +201,9 @@ public class RuleTests
     {
         Play.Start();
         var dials = Enumerable.Range(1, 4).Select(i => Play.Find("Slots/Bet/Display/Dial" + i).transform).ToArray();
-        foreach (var pose in new[] { (2, 0f, 36f), (3, 180f, 36f), (1, 180f, 0f) })
+        foreach (var pose in new[] { ("Increase", 0f, 36f), ("Increase", 180f, 36f), ("Decrease", 0f, 36f), ("Decrease", 180f, 0f) })
         {
-            Play.Do(pose.Item1 == 1 ? "tap Slots/Bet/Decrease" : "tap Slots/Bet/Increase");
-            if (pose.Item1 == 1) Play.Do("tap Slots/Bet/Decrease");
+            Play.Do("tap Slots/Bet/" + pose.Item1);
             Assert.Equal(Quaternion.Euler(pose.Item2, 0, 0), dials[2].localRotation);
             Assert.Equal(Quaternion.Euler(pose.Item3, 0, 0), dials[3].localRotation);
         }
