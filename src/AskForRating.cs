@@ -12,7 +12,7 @@ public class AskForRating : MonoBehaviour
 	public UIButton3D HighRatingsSureButton, HighRatingsNoThanksButton, LowRatingsSendButton, LowRatingsCancelButton, LowRatingsTextField;
 	public SpriteText MessageText;
 
-	private string recordFeedbackURL = "http://dev.zendefen.example/nordara_php/RecordFeedback.php";
+	private string recordFeedbackURL = "https://dev.zendefen.example/nordara_php/RecordFeedback.php";
 
 	protected Camera _camera;
 	protected UIBistateInteractivePanel _panel;
@@ -161,6 +161,9 @@ public class AskForRating : MonoBehaviour
 				StartCoroutine(SendRatingData());
 				// The store page opens without waiting for the feedback post.
 				Application.OpenURL("https://play.google.com/store/apps/details?id=com.ZendeFen.JungleJackpotSlots");
+				UIManager.instance.ReplaceCamera(0, Camera.main);
+				_panel.Dismiss();
+				UITopBar.Instance.Show();
 			}
 			_pressed = false;
 			break;

@@ -19,9 +19,9 @@ public class CoinsCounter : Reactor
 			iTween.RotateBy(_icon, new Vector3(0, 1f, 0), 1f);
 		}
 		
-		if(((JContainer)Game.Instance.UserData).Children()["demo_user"].Value<bool>())
+		if(Game.Instance.UserData["demo_user"].Value<bool>())
 			return;
 
-		_text.Text = ((JContainer)Game.Instance.UserData).Children()["user_tokens"].Value<string>();
+		_text.Text = Game.Instance.UserData["user_tokens"].Value<string>();
 	}
 }

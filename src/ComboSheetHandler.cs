@@ -26,12 +26,14 @@ public class ComboSheetHandler : MonoBehaviour
 	void Update()
 	{
 		// Scroll position runs from 0 at the top to 1 at the bottom; the fade cover at the reached
-		// end is hidden.
+		// end is hidden and the other one shown.
 		if(_list.ScrollPosition <= 0) {
 			_top.enabled = false;
+			_bottom.enabled = true;
 		}
 		else if(_list.ScrollPosition >= 1.0f) {
 			_bottom.enabled = false;
+			_top.enabled = true;
 		}
 		else {
 			_top.enabled = true;
@@ -53,9 +55,9 @@ public class ComboSheetHandler : MonoBehaviour
 		// absent are skipped.
 		foreach(SpriteText field in _fields.Where(field => OddsEngine.Instance.OddsSheet.Element(field.transform.parent.parent.name) != null))
 		{
-			// Formatting with N adds group separators, and removing ".00" strips the decimals,
-			// e.g. 1500 shows as "1,500".
-			field.Text = ((int)((OddsEngine.Instance.OddsSheet.Element(field.transform.parent.parent.name).Element("values")).Element(field.name))).ToString("N").Replace(".00", string.Empty);
+			// Formatting with N0 adds the device's group separators and no decimals, e.g. 1500 shows
+			// as "1,500".
+			field.Text = ((int)((OddsEngine.Instance.OddsSheet.Element(field.transform.parent.parent.name).Element("values")).Element(field.name))).ToString("N0");
 		}
 	}
 }

@@ -479,7 +479,7 @@ public class Game : MonoBehaviour
 
         var result = EntryResults["win_id"].Value<int>();
         JackpotIndex = 11;
-        if (EntryResults["win_id"].Value<int>() == 999)
+        if (EntryResults["win_id"].Value<int>() == 12)
         {
             for (var i = 0; i < 3; i++)
                 Results[i] = JackpotIndex;

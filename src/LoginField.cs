@@ -28,7 +28,8 @@ public class LoginField : MonoBehaviour
 
 	void FocusDelegate(UITextField field)
 	{
-		field.Text = string.Empty;
+		if(field.Text == _originalLabel)
+			field.Text = string.Empty;
 		if(_isPass) {
 			field.password = true;
 			field.spriteText.password = true;

@@ -119,9 +119,8 @@ public class MessageManager : MonoBehaviour
 		}
 		else //Add tokens
 		{
-			// "N" formatting adds group separators and two decimals; removing ".00" shows whole
-			// amounts bare, e.g. 1500 becomes "1,500", while 12.50 stays "12.50".
-			_panels.First(p => p.name == "CollectPanel").GetComponent<CollectPanel>().SetText(Game.Instance.GetFreeCreditAmount().ToString("N").Replace(".00", string.Empty));
+			// "N0" formatting adds group separators and no decimals, e.g. 1500 becomes "1,500".
+			_panels.First(p => p.name == "CollectPanel").GetComponent<CollectPanel>().SetText(Game.Instance.GetFreeCreditAmount().ToString("N0"));
 			_panels.First(p => p.name == "CollectPanel").BringIn();
 		}
 		

@@ -34,10 +34,9 @@ public class PointCounter : Reactor {
         _prizePoints = UITopBar.Instance.PrizePoints;
         _icon = UITopBar.Instance.PrizePointsIcon;
         _counter = GetComponent<SpriteText>();
-        // "N" formatting adds group separators and two decimals, and the ".00" is stripped.
-        // CountPoints parses this text back after removing the commas, so both sides must keep the
-        // same format.
-        _prizePoints.Text = PlayerPrefs.GetInt("UserCredits").ToString("N").Replace(".00", string.Empty);
+        // "N0" formatting adds the device's group separators and no decimals. CountPoints parses
+        // this text back allowing those separators, so both sides must keep the same format.
+        _prizePoints.Text = PlayerPrefs.GetInt("UserCredits").ToString("N0");
     }
 
     #endregion
@@ -59,10 +58,10 @@ public class PointCounter : Reactor {
             var betLevel = "x" + Game.Instance.CurrentBet;
             // Jumps straight to the final amount from the odds sheet tier for the current result
             // and bet. The free path also signals that collection is finished.
-            _counter.Text = ((int)OddsEngine.Instance.OddsSheet.Element("tier" + Game.Instance.Result).Element("values").Element(betLevel)).ToString("N").Replace(".00", string.Empty);
+            _counter.Text = ((int)OddsEngine.Instance.OddsSheet.Element("tier" + Game.Instance.Result).Element("values").Element(betLevel)).ToString("N0");
             _currentCount = (int)OddsEngine.Instance.OddsSheet.Element("tier" + Game.Instance.Result).Element("values").Element(betLevel);
         } else {
-            _counter.Text = Game.Instance.GetFreeCreditAmount().ToString("N").Replace(".00", string.Empty);
+            _counter.Text = Game.Instance.GetFreeCreditAmount().ToString("N0");
             _currentCount = Game.Instance.GetFreeCreditAmount();
             Game.Instance.FinishedCollection();
         }
@@ -94,7 +93,7 @@ public class PointCounter : Reactor {
 		GetComponent<Renderer>().enabled = true;
 
         // Get the current
-        var totalPoints = int.Parse(_prizePoints.Text.Replace(",", string.Empty));
+        var totalPoints = int.Parse(_prizePoints.Text, System.Globalization.NumberStyles.AllowThousands);
         _currentCount = 0;
 
 		StartCoroutine(Sparkle());
@@ -143,8 +142,8 @@ public class PointCounter : Reactor {
             _icon.RotateAroundLocal(new Vector3(0f, 1f, 0f), 0.1f);
 
 			// Set the text
-            _counter.Text = _currentCount.ToString("N").Replace(".00", string.Empty);
-            _prizePoints.Text = (totalPoints + _currentCount).ToString("N").Replace(".00", string.Empty);
+            _counter.Text = _currentCount.ToString("N0");
+            _prizePoints.Text = (totalPoints + _currentCount).ToString("N0");
 
 			// Hide the swipe reminder
 			SwipeReminder.Instance.HideReminder();
@@ -166,7 +165,7 @@ public class PointCounter : Reactor {
 
         // Set the user's credits
         PlayerPrefs.SetInt("UserCredits", PlayerPrefs.GetInt("UserCredits") + target);
-        _prizePoints.Text = PlayerPrefs.GetInt("UserCredits").ToString("N").Replace(".00", string.Empty);
+        _prizePoints.Text = PlayerPrefs.GetInt("UserCredits").ToString("N0");
 
         // Reset icon
         iTween.RotateTo(_icon.gameObject, new Vector3(0f, -22.5f, 0f), 1f);
@@ -231,7 +230,7 @@ public class PointCounter : Reactor {
 		GetComponent<Renderer>().enabled = true;
 
         // Get the current
-        var totalPoints = int.Parse(_prizePoints.Text.Replace(",", string.Empty));
+        var totalPoints = int.Parse(_prizePoints.Text, System.Globalization.NumberStyles.AllowThousands);
         _currentCount = 0;
 
 		StartCoroutine(Sparkle());
@@ -250,8 +249,8 @@ public class PointCounter : Reactor {
             _icon.RotateAroundLocal(new Vector3(0f, 1f, 0f), 0.1f);
 
 			// Set the text
-            _counter.Text = _currentCount.ToString("N").Replace(".00", string.Empty);
-            _prizePoints.Text = (totalPoints + _currentCount).ToString("N").Replace(".00", string.Empty);
+            _counter.Text = _currentCount.ToString("N0");
+            _prizePoints.Text = (totalPoints + _currentCount).ToString("N0");
 
 			// Hide the swipe reminder
 			SwipeReminder.Instance.HideReminder();
@@ -273,7 +272,7 @@ public class PointCounter : Reactor {
 
         // Set the user's credits
         PlayerPrefs.SetInt("UserCredits", PlayerPrefs.GetInt("UserCredits") + target);
-        _prizePoints.Text = PlayerPrefs.GetInt("UserCredits").ToString("N").Replace(".00", string.Empty);
+        _prizePoints.Text = PlayerPrefs.GetInt("UserCredits").ToString("N0");
 
         // Reset icon
         iTween.RotateTo(_icon.gameObject, new Vector3(0f, -22.5f, 0f), 1f);

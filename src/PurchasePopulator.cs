@@ -13,7 +13,7 @@ public class PurchasePopulator : MonoBehaviour
 			// Bars are named by their position in the skus list, so order in the odds sheet sets
 			// their indexes.
 			GameObject creditsBar = (GameObject)Object.Instantiate(Resources.Load("CreditsBar"));
-			creditsBar.transform.Find("index").Find("Amt").GetComponent<SpriteText>().Text = ((int)sku.Element("reward")).ToString("N").Replace(".00", string.Empty);
+			creditsBar.transform.Find("index").Find("Amt").GetComponent<SpriteText>().Text = ((int)sku.Element("reward")).ToString("N0");
 			// Price text is shown as written in the sheet after a dollar sign, with no number
 			// formatting.
 			creditsBar.transform.Find("index").Find("Price").GetComponent<SpriteText>().Text = "$" + sku.Element("price").Value;

@@ -46,6 +46,7 @@ public class Scratcher : ReactingGame
     {
         var item = _jackpotIndicator.Find("Item");
         var amt = _jackpotIndicator.Find("Amt");
+        _amtTotal = (int)Game.Instance.EntryResults["increased_pts"];
     }
 
     #region Enable/Disable Game Utilities
@@ -53,6 +54,7 @@ public class Scratcher : ReactingGame
     public override void EnableGame()
     {
         Game.Instance.InMinigame = true;
+        _amtRevealed = 0;
         foreach (var d in _doors)
         {
             d.Revealed = false;

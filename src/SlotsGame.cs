@@ -102,7 +102,7 @@ public class SlotsGame : ReactingGame
 			// Credits are deducted before the result is requested, so a halted spin does not
 			// refund them.
 			PlayerPrefs.SetInt("UserCredits", PlayerPrefs.GetInt("UserCredits") - (int)OddsEngine.Instance.OddsSheet.Element("cost").Element(("x" + Game.Instance.CurrentBet)));
-			UITopBar.Instance.CashplayCoins.Text = PlayerPrefs.GetInt("UserCredits").ToString("N").Replace(".00", string.Empty);
+			UITopBar.Instance.CashplayCoins.Text = PlayerPrefs.GetInt("UserCredits").ToString("N0");
 
 			foreach(Reel reel in _reels)
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -59,6 +60,11 @@ public class JobTests
 
         Assert.Equal(payout.ToString("N0"), Play.Text("Slots/PointsCounter"));
         Play.Do("wait 10");
+        Assert.Equal(4750 + payout, PlayerPrefs.GetInt("UserCredits"));
+        Assert.Equal((4750 + payout).ToString("N0"), Play.Credits);
+
+        Play.Start(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"), seed: 3);
+        Play.Do("swipe Slots/Sheet -20", "wait 20");
         Assert.Equal(4750 + payout, PlayerPrefs.GetInt("UserCredits"));
         Assert.Equal((4750 + payout).ToString("N0"), Play.Credits);
     }
@@ -207,6 +213,10 @@ public class JobTests
         for (var tier = 1; tier <= 11; tier++)
             for (var bet = 1; bet <= 4; bet++)
                 Assert.Equal(Play.Payout(tier, bet).ToString("N0"), Play.Text("UICamera/Settings/Combos/List/tier" + tier + "/Values/x" + bet));
+
+        Play.Start(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"));
+        Play.Do("tap Slots/Paytable");
+        Assert.Equal("1.000", Play.Text("UICamera/Settings/Combos/List/tier1/Values/x3"));
     }
 
     [Fact]
@@ -217,6 +227,9 @@ public class JobTests
         Assert.True(Play.Showing("UICamera/Rating"));
         Play.Do("tap UICamera/Rating/Stars/Star5", "tap UICamera/Rating/High/Sure");
         Assert.Contains("&rating=5&feedback=&did_store_rate=1&", Play.Output);
+        Assert.Contains("WWW POST https://", Play.Output);
+        Assert.False(Play.Showing("UICamera/Rating"));
+        Assert.True(Play.Showing("UICamera/TopBar"));
         Assert.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=", Play.Output);
         Assert.Equal(1, PlayerPrefs.GetInt("Rated"));
 
@@ -357,5 +370,8 @@ public class JobTests
         Play.Do("wait 30");
         Assert.Equal(ReactingGame.GameState.IDLE, slots.State);
         Assert.Equal(3, slots.Revealed.Count);
+
+        Game.Instance.EntryResults = JObject.Parse("{win_id: 999, parsheet_id: 2, increased_pts: 0, demo_spin: true}");
+        Assert.Equal(new[] { 11, 11, 11 }, Game.Instance.Results);
     }
 }
