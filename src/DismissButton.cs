@@ -10,7 +10,7 @@ public class DismissButton : MonoBehaviour
 	void Awake()
 	{
 		GetComponent<UIButton>().AddInputDelegate(TouchDelegate);
-		_panel = (UIBistateInteractivePanel)transform.parent.GetComponent<UIBistateInteractivePanel>();
+		_panel = transform.parent.GetComponent<UIBistateInteractivePanel>();
 	}
 	
 	void TouchDelegate (ref POINTER_INFO ptr)

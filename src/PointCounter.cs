@@ -217,7 +217,7 @@ public class PointCounter : Reactor {
         yield return new WaitForSeconds(0.75f);
 
 		// Determine target to count to
-        int target = (int)Game.Instance.GetFreeCreditAmount();
+        int target = Game.Instance.GetFreeCreditAmount();
 
 		// Play the sound
 		var countingSound = AudioController.Play("CountPoints");

@@ -117,8 +117,8 @@ public class ReactingGame : MonoBehaviour
 		
 		Vector3 pos = new Vector3(item.transform.position.x, item.transform.position.y, item.transform.position.z);
 		if(tier == 6)
-			PoolManager.Pools["Particles"].Spawn(((PoolManager.Pools["Particles"].prefabs["Match3" + 
-				Game.Instance.GetTier(Game.Instance.EntryResults["win_id"].Value<int>()) ]) as Transform).particleSystem, pos, item.transform.rotation); 
+			PoolManager.Pools["Particles"].Spawn(PoolManager.Pools["Particles"].prefabs["Match3" + 
+				Game.Instance.GetTier(Game.Instance.EntryResults["win_id"].Value<int>()) ].particleSystem, pos, item.transform.rotation); 
 		
 		if(!Game.Instance.IsChain)
 			return;
@@ -129,13 +129,13 @@ public class ReactingGame : MonoBehaviour
 		{
 			//if first item is a wild do the wild
 			if(Game.Instance.RevealedCount == 1 && tier == 5)
-				SpawnMultiParticle(1, (PoolManager.Pools["Particles"].prefabs["Wild"] as Transform).particleSystem);
+				SpawnMultiParticle(1, PoolManager.Pools["Particles"].prefabs["Wild"].particleSystem);
 			else
 			{
 				key = ("Match" + Game.Instance.RevealedCount) + Game.Instance.GetTier(Game.Instance.Result);
 
 				if(PoolManager.Pools["Particles"].prefabs.ContainsKey(key))
-					SpawnMultiParticle(Game.Instance.RevealedCount, (PoolManager.Pools["Particles"].prefabs[key] as Transform).particleSystem);
+					SpawnMultiParticle(Game.Instance.RevealedCount, PoolManager.Pools["Particles"].prefabs[key].particleSystem);
 			}
 
 			//god rays
@@ -144,34 +144,34 @@ public class ReactingGame : MonoBehaviour
 				key = ("Godray" + Game.Instance.GetTier(Game.Instance.Result));
 				
 				if(PoolManager.Pools["Particles"].prefabs.ContainsKey(key))
-					SpawnMultiParticle(2, (PoolManager.Pools["Particles"].prefabs[key] as Transform).particleSystem);
+					SpawnMultiParticle(2, PoolManager.Pools["Particles"].prefabs[key].particleSystem);
 			}
 		}
 		else
 		{
 			//if first item is a wild do the wild
 			if(Game.Instance.RevealedCount == 1 && tier == 5)
-				SpawnMultiParticle(1, (PoolManager.Pools["Particles"].prefabs["Wild"] as Transform).particleSystem);
+				SpawnMultiParticle(1, PoolManager.Pools["Particles"].prefabs["Wild"].particleSystem);
 			else
 			{
 				if(Game.Instance.RevealedCount == 2 && tier == 5) //second item is a wild instead of first but we still need a match2
-					key = ("Match" + Game.Instance.RevealedCount) + Game.Instance.GetTier((Revealed[0] as Item).ItemIndex);
+					key = ("Match" + Game.Instance.RevealedCount) + Game.Instance.GetTier(Revealed[0].ItemIndex);
 				else
 					key = ("Match" + Game.Instance.RevealedCount) + tier;
 
 				if(PoolManager.Pools["Particles"].prefabs.ContainsKey(key))
-					SpawnMultiParticle(Game.Instance.RevealedCount, (PoolManager.Pools["Particles"].prefabs[key] as Transform).particleSystem);
+					SpawnMultiParticle(Game.Instance.RevealedCount, PoolManager.Pools["Particles"].prefabs[key].particleSystem);
 			}
 
 			//god rays
 			if(Game.Instance.RevealedCount == 2)
 			{
-				key = ("Godray" + (Game.Instance.GetTier((Revealed[0] as Item).ItemIndex) != 5
-					? Game.Instance.GetTier((Revealed[0] as Item).ItemIndex)
-					: Game.Instance.GetTier((Revealed[1] as Item).ItemIndex)));
+				key = ("Godray" + (Game.Instance.GetTier(Revealed[0].ItemIndex) != 5
+					? Game.Instance.GetTier(Revealed[0].ItemIndex)
+					: Game.Instance.GetTier(Revealed[1].ItemIndex)));
 
 				if(PoolManager.Pools["Particles"].prefabs.ContainsKey(key))
-					SpawnMultiParticle(2, (PoolManager.Pools["Particles"].prefabs[key] as Transform).particleSystem);
+					SpawnMultiParticle(2, PoolManager.Pools["Particles"].prefabs[key].particleSystem);
 			}
 		}
 	}
