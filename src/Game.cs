@@ -430,10 +430,8 @@ public class Game : MonoBehaviour
     {
         Results = new int[3];
         Result = OddsEngine.Instance.GetResult();
-        Dictionary<string, string> tmp;
-        int i;
         FlurryAndroid.logEvent("Spin",
-            tmp = new Dictionary<string, string>()
+            new Dictionary<string, string>()
         {
            {"PointsLeft", PlayerPrefs.GetInt("UserCredits").ToString()},
            {"Bet", CurrentBet.ToString()},
@@ -443,7 +441,7 @@ public class Game : MonoBehaviour
         Debug.Log("Return Code = " + Result);
         if (Result > 0) // Matches
         {
-            for (i = 0; i < 3; ++i)
+            for (var i = 0; i < 3; ++i)
                 Results[i] = Result;
             // Half of winning spins blank one reel to symbol 0.
             if (UnityEngine.Random.Range(0f, 1f) > .5f)

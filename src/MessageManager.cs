@@ -27,7 +27,6 @@ public class MessageManager : MonoBehaviour
 	
 	// Use this for initialization
 	void Start () {
-		UIPanelManager _panelManger = GetComponent<UIPanelManager>();
 		_panels = GetComponentsInChildren<UIBistateInteractivePanel>();
 		// Needs a child named "ErrorPanel" with a "Dismiss" button, or First throws at startup.
 		_panels.First(p => p.name == "ErrorPanel").transform.Find("Dismiss").GetComponent<UIButton>().AddInputDelegate(DismissDelegate);

@@ -24,8 +24,7 @@ public class ReelItem : Item
                 // Rotation must be 0 or 1. For example, item 2 with Rotation 1 reads entry 8, and
                 // Rotation 2 would run past the 12 entries.
                 var index = _reel.Items.IndexOf(this) + _reel.Rotation*6;
-                var temp = _reel.Sequence[index];
-                ItemIndex = temp[0];
+                ItemIndex = _reel.Sequence[index][0];
 
                 // Returns the active children to the pool before base.Swap spawns the new symbol.
                 foreach (

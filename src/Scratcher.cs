@@ -44,8 +44,6 @@ public class Scratcher : ReactingGame
 
     public void Prepare()
     {
-        var item = _jackpotIndicator.Find("Item");
-        var amt = _jackpotIndicator.Find("Amt");
         _amtTotal = (int)Game.Instance.EntryResults["increased_pts"];
     }
 
