@@ -14,7 +14,7 @@ public class Game : MonoBehaviour
     // Max amount of time per frame the game is allowed to use
     // Set to 60 FPS
     [HideInInspector]
-    public const float TargetFrameRate = 0.016f;
+    public const float TargetFrameTime = 0.016f;
 
     // Array of GameObjects to represent the player's current bet
     public BetDisplay[] BetDisplay;

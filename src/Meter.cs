@@ -40,7 +40,7 @@ public class Meter : Reactor {
                 this.OffSet.x = 0f;
             }
             renderer.material.SetTextureOffset("_MainTex", this.OffSet);
-    	    yield return new WaitForSeconds(0.016f);
+    	    yield return new WaitForSeconds(Game.TargetFrameTime);
         }
     }
 
@@ -76,7 +76,7 @@ public class Meter : Reactor {
 		}
         // Duration matches the fill loop: 0.002 per 0.016 s step. Filling from 0 to 0.5 is 250
         // steps, which takes 4 s, and the crystal brightens for 2 s and dims for 2 s.
-        StartCoroutine(PulseCrystal((target - PlayerPrefs.GetFloat("MeterProgress"))/0.002f*0.016f));
+        StartCoroutine(PulseCrystal((target - PlayerPrefs.GetFloat("MeterProgress"))/0.002f*Game.TargetFrameTime));
 		// Stops at the first step at or past target, so the stored progress can end up to 0.002
 		// above it.
 		while (PlayerPrefs.GetFloat("MeterProgress") < target) {
@@ -89,7 +89,7 @@ public class Meter : Reactor {
     		    particle.localRotation = particle.name == "Left" ? Quaternion.Euler(0f, -(amt*145f)-15f, 0f) : Quaternion.Euler(0f, (amt*145f)+15f, 0f);
 		    }
 
-            yield return new WaitForSeconds(0.016f);
+            yield return new WaitForSeconds(Game.TargetFrameTime);
 		}
 		foreach (Transform particle in _particles) {
     		particle.GetComponentInChildren<ParticleSystem>().Stop();
@@ -124,14 +124,14 @@ public class Meter : Reactor {
         float time = 0f;
         float lastEvent = 0f;
         while (time < flashTime) {
-            time += 0.016f;
+            time += Game.TargetFrameTime;
             // The colour toggles only after more than four 0.016 s ticks. That gives a handful of
             // flashes within the 0.5 s window before it settles on bright.
-            if (time - lastEvent > (0.016f * 4f)) {
+            if (time - lastEvent > (Game.TargetFrameTime * 4f)) {
                 renderer.material.color = (renderer.material.color == _dimMeter ? _brightMeter : _dimMeter);
                 lastEvent = time;
             }
-            yield return new WaitForSeconds(0.016f);
+            yield return new WaitForSeconds(Game.TargetFrameTime);
         }
         renderer.material.color = _brightMeter;
 

@@ -149,7 +149,7 @@ public class PointCounter : Reactor {
 			SwipeReminder.Instance.HideReminder();
 
 			// Wait a bit
-			yield return new WaitForSeconds(0.016f);
+			yield return new WaitForSeconds(Game.TargetFrameTime);
 		}
 
         // Stop current particle system(s)
@@ -256,7 +256,7 @@ public class PointCounter : Reactor {
 			SwipeReminder.Instance.HideReminder();
 
 			// Wait a bit
-			yield return new WaitForSeconds(0.016f);
+			yield return new WaitForSeconds(Game.TargetFrameTime);
 		}
 
         // Stop current particle system(s)
@@ -345,7 +345,7 @@ public class PointCounter : Reactor {
 				Handheld.Vibrate();
 			}
 
-			yield return new WaitForSeconds(0.016f);
+			yield return new WaitForSeconds(Game.TargetFrameTime);
 		}
 	}
 }

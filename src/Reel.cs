@@ -113,7 +113,7 @@ public class Reel : MonoBehaviour
         while (_state == State.SPINNING)
         {
             UpdateRotation();
-            yield return new WaitForSeconds(0.016f);
+            yield return new WaitForSeconds(Game.TargetFrameTime);
         }
     }
 
@@ -137,8 +137,8 @@ public class Reel : MonoBehaviour
         while (time < SpinTime)
         {
             UpdateRotation(); 
-            time += 0.016f; 
-            yield return new WaitForSeconds(0.016f);
+            time += Game.TargetFrameTime; 
+            yield return new WaitForSeconds(Game.TargetFrameTime);
         }
 
         // Then keeps turning until it is within about ten steps (_spinRate*10) of the target
@@ -146,7 +146,7 @@ public class Reel : MonoBehaviour
         while (transform.rotation.eulerAngles.y*(Rotation+1) < _symbolRotation - _spinRate*10)
         {
             UpdateRotation();
-            yield return new WaitForSeconds(0.016f);
+            yield return new WaitForSeconds(Game.TargetFrameTime);
         }
         // Records which turn the target is on. For example, 420/360 gives 1 and 300/360 gives 0.
         Rotation = Mathf.FloorToInt(_symbolRotation * 1f/360);
