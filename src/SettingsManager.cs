@@ -60,7 +60,7 @@ public class SettingsManager : MonoBehaviour
         _instance = this;
     }
 
-    private void OnEnabled()
+    private void OnEnable()
     {
     }
 
