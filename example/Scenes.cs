@@ -83,6 +83,7 @@ public static class Scenes
         Obj("Pick", pick3, typeof(Renderer));
         Set(bar, "_pick3", pick3.transform);
         Particles("CoinGain", top);
+        Obj("Buy", top, typeof(UIButton), typeof(OutOfTokensButton));
 
         var messages = Obj("Messages", ui, typeof(MessageManager));
         var error = Panel("ErrorPanel", messages, false);
@@ -91,7 +92,6 @@ public static class Scenes
         var tokens = Panel("TokensPanel", messages, false);
         Set(game.GetComponent<Game>(), "_countDown", Text("Countdown", tokens));
         Obj("OK", tokens, typeof(UIButton), typeof(DismissButton));
-        Obj("Buy", tokens, typeof(UIButton), typeof(OutOfTokensButton));
         var collect = Panel("CollectPanel", messages, false, typeof(CollectPanel));
         collect.GetComponent<CollectPanel>().CoinAmountText = Text("Amount", collect);
         Obj("Collect", collect, typeof(UIButton), typeof(FreeTokensButton), typeof(DismissButton));

@@ -183,6 +183,21 @@ public class JobTests
     }
 
     [Fact]
+    public void TopBarBuyOpensTheShopOnlyWhenNoMessageShows()
+    {
+        Play.Start(() => PlayerPrefs.SetInt("UserCredits", 100));
+        Play.Do("swipe Slots/Sheet -20", "wait 2", "tap UICamera/TopBar/Buy", "wait 1");
+        Assert.True(Play.Showing("UICamera/Messages/TokensPanel"));
+        Assert.False(Play.Showing("UICamera/Settings"));
+
+        Play.Do("tap UICamera/Messages/TokensPanel/OK", "wait 1", "tap UICamera/TopBar/Buy", "wait 1");
+        Assert.True(Play.Showing("UICamera/Settings"));
+        Assert.True(Play.Showing("UICamera/Settings/Purchase"));
+        Assert.Equal("150,000", Play.Text("UICamera/Settings/Purchase/List/CreditsBar(Clone)/2/Amt"));
+        Assert.False(Play.Showing("UICamera/TopBar"));
+    }
+
+    [Fact]
     public void SettingsSaveVolumesAndUnmutingRestoresTheSavedOne()
     {
         Play.Start();
